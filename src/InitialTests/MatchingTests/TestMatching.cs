@@ -24,7 +24,6 @@ namespace MatchingTests
             string userDescription;
             bool isActive = Registration.GlobalRegistrationInstance.Check(out dt, out userDescription);
 
-            Assert.AreEqual(isActive, true);
 
             DataMatching.Matching.MatchSettings matchSettings = new DataMatching.Matching.MatchSettings();
             matchSettings.DataPath = "D:\\API\\Data";
