@@ -50,7 +50,7 @@ namespace MatchingTests
 
 
             MultipleMatchDefinitionsManager mdm = new MultipleMatchDefinitionsManager();
-            MatchCriteriaList list = new MatchCriteriaList((byte)0);
+            MatchCriteriaList list = new MatchCriteriaList(0);
 
             //FirstName
             MatchCriteria criteria = new MatchCriteria();
@@ -79,14 +79,14 @@ namespace MatchingTests
             AvailableFieldsFromOneTable afft = new AvailableFieldsFromOneTable();
             afft.Table = table;
 
-            FieldMapInfo fm1 = new FieldMapInfo((byte)0);
+            FieldMapInfo fm1 = new FieldMapInfo(0);
             fm1.FieldName = "FirstName";
             fm1.TableName = tblName;
             fm1.ColumnTransformation = null;
             fm1.FieldIndex = 0;
             afft.Add(fm1);
 
-            FieldMapInfo fm2 = new FieldMapInfo((byte)0);
+            FieldMapInfo fm2 = new FieldMapInfo(0);
             fm2.FieldName = "LastName";
             fm2.TableName = tblName;
             fm2.ColumnTransformation = null;
