@@ -112,13 +112,13 @@ namespace MatchingTests
             DataMatching.Matching.MatchManager matchManager = new DataMatching.Matching.MatchManager(matchSettings);
             matchManager.FindMatches();
 
-            OnDriveTable outputTable = matchSettings.FinalScoresGroupsTable;
+            OnDriveTable groupsTable = matchSettings.FinalScoresGroupsTable;
 
-            Assert.AreEqual(outputTable.RecordCount, 2);
+            Assert.AreEqual(groupsTable.RecordCount, 2);
 
-            OnDriveTable outputTable1 = matchSettings.PairsScoresTable;
+            OnDriveTable pairsTable = matchSettings.PairsScoresTable;
 
-            Assert.AreEqual(outputTable1.RecordCount, 2);
+            Assert.AreEqual(pairsTable.RecordCount, 2);
 
             table.Dispose();
 
